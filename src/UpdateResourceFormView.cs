@@ -1,0 +1,21 @@
+namespace ValneVio
+{
+    using GameFramework;
+    using UnityGameFramework.Runtime;
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    /// <summary>
+    /// Keeps only the root transform, with no child lookups.
+    /// </summary>
+    public class UpdateResourceFormView
+    {
+        public Transform root;
+
+        public UpdateResourceFormView(Transform _root)
+        {
+            root = _root;
+
+        }
+    }
+}
