@@ -1,4 +1,3 @@
-using GameFramework.Network;
 
 namespace ValneVio
 {

@@ -143,7 +143,7 @@ namespace ValneVio {
             //偏移弹动动画
             transform.FindRectTran().DOLocalMove(new Vector2(CurrItemUI_Vec2.x - 10f, CurrItemUI_Vec2.y + 10f), 0.2f).SetEase(Ease.OutBack);
             //开启选中特效动画
-            EffectSelected.PlayEffect(EffectEnum.SELECTED_FRUIT, loop: true);
+            EffectSelected.PlayEffect(EffectEnum.SELECTED_FRUIT, isRepeat: true);
             //回调给对象进行管理
             mMainFormLogic.ResponseSelectedState(this);
             GameEntry.Sound.PlaySound(10000);

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using GameFramework;
 using GameFramework.Event;
-using GameFramework.Localization;
 using LitJson;
 using System.Collections;
 using System.Collections.Generic;

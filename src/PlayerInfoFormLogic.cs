@@ -158,6 +158,11 @@ namespace ValneVio
                 MonoSingleton<GameMgr>.INS.CallWeChatAuth();
             });
 
+            view.tran_MainPanel.FindButton("btn_Certification").AddListenerClick(() =>
+            {
+                OnShowCertification();
+            });
+
             view.tran_MainPanel.FindButton("btn_ExitLogin").AddListenerClick(() =>
             {
                 // The saved token is cleared before the logout request, so the next launch does
@@ -580,8 +585,13 @@ namespace ValneVio
             {
                 if (timer == -100f)
                 {
-                    // Unlike the password panel, this starts only the countdown and sends no code
-                    // request here.
+                    if (inp_Phone.text == "")
+                    {
+                        MonoSingleton<UIMgr>.INS.OpenFloatTipsForm("手机号不能为空!");
+                        return;
+                    }
+
+                    WebUtility.Send_ReqVerifyCode(inp_Phone.text);
                     MonoSingleton<CountDownUtility>.INS.StartCountDown(CountDownEnum.SET_BIND_PHONE_CODE, 60,
                         delegate (float valueTimer)
                         {

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using Spine.Unity;
 using UnityEngine;
-using UGFExtensions.Await;
 
 namespace ValneVio
 {

@@ -1,15 +1,10 @@
 using DG.Tweening;
 using GameFramework;
 using GameFramework.Event;
-using GameFramework.Resource;
 using LitJson;
-using Proto;
 using Spine.Unity;
 using System;
 using UnityEngine;
-using UGFExtensions.Await;
-using UGFExtensions.ObjectPool;
-using UGFExtensions.WebRequest;
 
 namespace ValneVio
 {

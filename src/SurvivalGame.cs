@@ -1,8 +1,6 @@
 using UnityEngine;
 using GameFramework;
 using GameFramework.DataTable;
-using GameFramework.Entity;
-using GameFramework.Scene;
 using GameFramework.Sound;
 
 namespace ValneVio

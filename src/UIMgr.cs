@@ -1,8 +1,6 @@
 using GameFramework.Sound;
-using Proto;
 using System;
 using System.Collections.Generic;
-using UGFExtensions.Await;
 using UnityEngine;
 using UnityGameFramework.Runtime;
 
@@ -29,7 +27,7 @@ namespace ValneVio
         }
         public void OpenFloatTipsForm(string tipContent)
         {
-            GameEntry.UI.OpenUIForm(UIFormId.FloatTips, tipContent);
+            GameEntry.UI.OpenUIForm(UIFormId.FloatTipsForm, tipContent);
         }
 
         public void OpenPropUpTips(string tipMsg ,Action confirmCallBack  ,Action cancelCallBack =null )

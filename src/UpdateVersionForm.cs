@@ -1,6 +1,5 @@
 using GameFramework;
 using GameFramework.Event;
-using GameFramework.Resource;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,6 +7,8 @@ namespace ValneVio
 {
     public class UpdateVersionForm : MonoBehaviour
     {
+        public const string DownloadUrl = "http://game.example:92/download/index.html";
+
         private void Start()
         {
             Button btn = UIComponentExpand.FindButton(this.transform, "btn_DownLoad");
@@ -16,7 +17,7 @@ namespace ValneVio
             btn.onClick.AddListener(() =>
             {
                 Debug.Log("前往下载新APK");
-                Application.OpenURL("http://game.example:92/download/index.html");
+                Application.OpenURL(DownloadUrl);
             });
         }
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityGameFramework.Runtime;
 using GameFramework.Event;
-using GameFramework.Resource;
 using LitJson;
 
 namespace ValneVio

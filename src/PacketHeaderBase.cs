@@ -1,0 +1,16 @@
+namespace ValneVio
+{
+    /// <summary>
+    /// 网络消息包头基类。
+    /// </summary>
+    public abstract class PacketHeaderBase
+    {
+        /// <summary>
+        /// 获取数据包类型。
+        /// </summary>
+        public abstract PacketType PacketType
+        {
+            get;
+        }
+    }
+}

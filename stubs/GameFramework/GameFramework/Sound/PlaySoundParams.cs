@@ -1,0 +1,18 @@
+// Stand-in for GameFramework's PlaySoundParams: how a sound is played.
+namespace GameFramework.Sound
+{
+    public class PlaySoundParams
+    {
+        public bool Loop
+        {
+            get;
+            set;
+        }
+
+        public float VolumeInSoundGroup
+        {
+            get;
+            set;
+        } = 1f;
+    }
+}

@@ -1,0 +1,40 @@
+// Stand-in for UnityGameFramework's UIForm: marks an opened form instance with its serial id, asset, logic and group.
+using UnityEngine;
+
+namespace UnityGameFramework.Runtime
+{
+    public sealed class UIForm : MonoBehaviour
+    {
+        public int SerialId
+        {
+            get;
+            private set;
+        }
+
+        public string UIFormAssetName
+        {
+            get;
+            private set;
+        }
+
+        public UIFormLogic Logic
+        {
+            get;
+            private set;
+        }
+
+        public string UIGroupName
+        {
+            get;
+            private set;
+        }
+
+        internal void Set(int serialId, string uiFormAssetName, string uiGroupName, UIFormLogic logic)
+        {
+            SerialId = serialId;
+            UIFormAssetName = uiFormAssetName;
+            UIGroupName = uiGroupName;
+            Logic = logic;
+        }
+    }
+}
