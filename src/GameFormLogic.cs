@@ -294,10 +294,8 @@ namespace ValneVio
         /// </summary>
         private void ShowGameFail()
         {
-            if (IsGameFailWatchADS)  // 如果看过视频广告，但是之后还是倒计时结束，那么不会出现观看广告加时间的情况
-            {
-                view.tran_GameFail.FindButton("btn_AddGameTimer").gameObject.SetActive(false);
-            }
+            // 如果看过视频广告，但是之后还是倒计时结束，那么不会出现观看广告加时间的情况
+            view.tran_GameFail.FindButton("btn_AddGameTimer").gameObject.SetActive(!IsGameFailWatchADS);
 
             if (CountDownWarningSerial != 0)
             {

@@ -1012,7 +1012,9 @@ namespace ValneVio
                 }
                 else
                 {
+                    // This corner is blocked: try the next direction.
                     LinkPathPoint.Clear();
+                    IsSufficeTurningOnePoint(FirstItemCell.CurrCellPoint, endPoint, searchDir + 1);
                 }
                 return;
             }

@@ -155,6 +155,8 @@ namespace ValneVio
 
             view.tran_MainPanel.FindButton("btn_BindWeChat").AddListenerClick(() =>
             {
+                // The auth code binds rather than signs in only when this flag is set.
+                MonoSingleton<GameMgr>.INS.IsBindWeChat = true;
                 MonoSingleton<GameMgr>.INS.CallWeChatAuth();
             });
 

@@ -132,12 +132,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default(T);
-        }
-
         // Self first, then depth-first in sibling order.
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {

@@ -6,21 +6,13 @@ namespace UnityEngine
 {
     public class Object
     {
-        private static int s_NextInstanceId = 1;
-
         private string m_Name = "";
-        private readonly int m_InstanceId = s_NextInstanceId++;
         internal bool m_Destroyed;
 
         public virtual string name
         {
             get { return m_Name; }
             set { m_Name = value; }
-        }
-
-        public int GetInstanceID()
-        {
-            return m_InstanceId;
         }
 
         public static void Destroy(Object obj)
@@ -86,10 +78,6 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-        }
-
         public static bool operator ==(Object x, Object y)
         {
             bool xNull = ReferenceEquals(x, null) || x.m_Destroyed;
@@ -104,11 +92,6 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y)
         {
             return !(x == y);
-        }
-
-        public static implicit operator bool(Object obj)
-        {
-            return obj != null;
         }
 
         public override bool Equals(object other)

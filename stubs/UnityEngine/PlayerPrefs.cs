@@ -11,17 +11,12 @@ namespace UnityEngine
         private const string FileName = "PlayerPrefs.json";
         private static readonly object s_Lock = new object();
         private static string s_LoadedFrom;
-        // Values are stored with a type prefix: "i:", "f:" or "s:".
+        // Values are stored with a type prefix: "i:" or "s:".
         private static Dictionary<string, string> s_Values = new Dictionary<string, string>();
 
         public static void SetInt(string key, int value)
         {
             Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture));
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture));
         }
 
         public static void SetString(string key, string value)
@@ -35,42 +30,10 @@ namespace UnityEngine
             return raw == null ? defaultValue : int.Parse(raw, CultureInfo.InvariantCulture);
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            string raw = Get(key, "f:");
-            return raw == null ? defaultValue : float.Parse(raw, CultureInfo.InvariantCulture);
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             string raw = Get(key, "s:");
             return raw ?? defaultValue;
-        }
-
-        public static bool HasKey(string key)
-        {
-            lock (s_Lock)
-            {
-                Reload();
-                return s_Values.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (s_Lock)
-            {
-                Reload();
-                if (s_Values.Remove(key))
-                {
-                    Write();
-                }
-            }
-        }
-
-        // Every change is already written.
-        public static void Save()
-        {
         }
 
         private static void Set(string key, string stored)

@@ -21,10 +21,5 @@ namespace UnityEngine
         {
             return min + (max - min) * (float)s_Random.NextDouble();
         }
-
-        public static float value
-        {
-            get { return (float)s_Random.NextDouble(); }
-        }
     }
 }

@@ -7,11 +7,6 @@ namespace GameFramework
         {
             private static System.Random s_Random = new System.Random();
 
-            public static void SetSeed(int seed)
-            {
-                s_Random = new System.Random(seed);
-            }
-
             /// <summary>
             /// A number in [0, 1).
             /// </summary>
@@ -26,14 +21,6 @@ namespace GameFramework
             public static int GetRandom(int maxValue)
             {
                 return s_Random.Next(maxValue);
-            }
-
-            /// <summary>
-            /// A number in [minValue, maxValue).
-            /// </summary>
-            public static int GetRandom(int minValue, int maxValue)
-            {
-                return s_Random.Next(minValue, maxValue);
             }
         }
     }

@@ -28,11 +28,6 @@ namespace UnityGameFramework.Runtime
                 return m_DataRows.TryGetValue(id, out dataRow) ? dataRow : null;
             }
 
-            public T[] GetAllDataRows()
-            {
-                return new List<T>(m_DataRows.Values).ToArray();
-            }
-
             /// <summary>
             /// Parses the line into a new row and stores it by its id; false if the row does not parse.
             /// </summary>

@@ -11,15 +11,6 @@ namespace UnityGameFramework.Runtime
         private readonly Dictionary<int, List<EventHandler<GameEventArgs>>> m_Handlers = new Dictionary<int, List<EventHandler<GameEventArgs>>>();
         private readonly Queue<KeyValuePair<object, GameEventArgs>> m_Events = new Queue<KeyValuePair<object, GameEventArgs>>();
 
-        /// <summary>
-        /// The number of handlers subscribed to the event id.
-        /// </summary>
-        public int Count(int id)
-        {
-            List<EventHandler<GameEventArgs>> handlers;
-            return m_Handlers.TryGetValue(id, out handlers) ? handlers.Count : 0;
-        }
-
         public void Subscribe(int id, EventHandler<GameEventArgs> handler)
         {
             if (handler == null)

@@ -5,11 +5,6 @@ namespace UnityGameFramework.Runtime
 {
     public static class Log
     {
-        public static void Debug(object message)
-        {
-            Console.WriteLine("[Debug] " + message);
-        }
-
         public static void Info(object message)
         {
             Console.WriteLine("[Info] " + message);
@@ -23,11 +18,6 @@ namespace UnityGameFramework.Runtime
         public static void Error(object message)
         {
             Console.WriteLine("[Error] " + message);
-        }
-
-        public static void Fatal(object message)
-        {
-            Console.WriteLine("[Fatal] " + message);
         }
     }
 }

@@ -87,7 +87,7 @@ namespace UnityGameFramework.Runtime
             }
 
             UIFormLogic logic = uiForm.GetComponent<UIFormLogic>();
-            uiForm.Set(serialId, uiFormAssetName, uiGroupName, logic);
+            uiForm.Set(serialId, uiFormAssetName, logic);
             m_OpenUIForms.Add(uiForm);
             if (logic == null)
             {
@@ -125,11 +125,6 @@ namespace UnityGameFramework.Runtime
 
             uiForm.gameObject.SetActive(false);
             m_ClosedUIForms.Add(uiForm);
-        }
-
-        public bool HasUIForm(int serialId)
-        {
-            return GetUIForm(serialId) != null;
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for UnityGameFramework's UIForm: marks an opened form instance with its serial id, asset, logic and group.
+// Stand-in for UnityGameFramework's UIForm: marks an opened form instance with its serial id, asset and logic.
 using UnityEngine;
 
 namespace UnityGameFramework.Runtime
@@ -23,17 +23,10 @@ namespace UnityGameFramework.Runtime
             private set;
         }
 
-        public string UIGroupName
-        {
-            get;
-            private set;
-        }
-
-        internal void Set(int serialId, string uiFormAssetName, string uiGroupName, UIFormLogic logic)
+        internal void Set(int serialId, string uiFormAssetName, UIFormLogic logic)
         {
             SerialId = serialId;
             UIFormAssetName = uiFormAssetName;
-            UIGroupName = uiGroupName;
             Logic = logic;
         }
     }

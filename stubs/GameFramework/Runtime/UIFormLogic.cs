@@ -5,14 +5,6 @@ namespace UnityGameFramework.Runtime
 {
     public abstract class UIFormLogic : MonoBehaviour
     {
-        public UIForm UIForm
-        {
-            get
-            {
-                return GetComponent<UIForm>();
-            }
-        }
-
         /// <summary>
         /// Once per instance, before its first open.
         /// </summary>

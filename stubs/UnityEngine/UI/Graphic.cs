@@ -3,13 +3,6 @@ namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
     {
-        [SerializeField] private Color m_Color = Color.white;
-
-        public Color color
-        {
-            get { return m_Color; }
-            set { m_Color = value; }
-        }
     }
 
     public class Image : Graphic

@@ -10,8 +10,6 @@ namespace GameFramework.DataTable
 
         T GetDataRow(int id);
 
-        T[] GetAllDataRows();
-
         bool AddDataRow(string dataRowString, object userData);
     }
 }

@@ -3,11 +3,6 @@ namespace GameFramework.Sound
 {
     public interface ISoundGroup
     {
-        string Name
-        {
-            get;
-        }
-
         bool Mute
         {
             get;

@@ -8,11 +8,5 @@ namespace GameFramework.Sound
             get;
             set;
         }
-
-        public float VolumeInSoundGroup
-        {
-            get;
-            set;
-        } = 1f;
     }
 }
