@@ -153,7 +153,7 @@ namespace ValneVio {
                         itemTask.FindButton("btn_ShowAD").gameObject.SetActive(true);
                         //**限制10s多播一次观看
                         itemTask.FindButton("btn_ShowAD").AddListenerClick(() => {
-                            if (valueTimer == -100f) {
+                            if (MonoSingleton<CountDownUtility>.INS.GetCountDownTimer(CountDownEnum.WATCH_AD) == -100f) {
                                 MonoSingleton<GameMgr>.INS.IsNormalWatchAD = true;
                                 MonoSingleton<UIMgr>.INS.OpenWaitLoadAD();
                                 MonoSingleton<GameMgr>.INS.CallRewardAdvertising();
@@ -230,6 +230,10 @@ namespace ValneVio {
 
             if (recvEvent.mUINotifyEvent == UINotifyEvent.NOTIFY_REWARD_AD) {
                 MonoSingleton<CountDownUtility>.INS.StartCountDown(CountDownEnum.WATCH_AD, 10f, (valueTimer) => {
+                    // No button saved, or the list was rebuilt since.
+                    if (btn_ShowAD == null) {
+                        return;
+                    }
                     if (valueTimer <= 0f) {
                         btn_ShowAD.transform.FindText("Text").text = "观看";
                     } else {

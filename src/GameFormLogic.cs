@@ -417,6 +417,12 @@ namespace ValneVio
         /// <param name="itemCell"></param>
         public void ResponseSelectedState(FruitItemCell itemCell)
         {
+            // A matched pair is still being drawn: this click is not taken.
+            if (SelectedItemCells.Count >= 2)
+            {
+                itemCell.CancelSelectStatus();
+                return;
+            }
             SelectedItemCells.Add(itemCell);
             if (SelectedItemCells.Count >= 2)
             {
@@ -682,6 +688,12 @@ namespace ValneVio
                     int rewardGold = int.Parse(resp["data"].ToString());
                     ShowGameWinning(rewardGold);
                     RewardCount++;
+                }
+                else if (RewardCount == 0)
+                {
+                    // The win was refused: show why and deal the next round.
+                    MonoSingleton<UIMgr>.INS.OpenFloatTipsForm(resp["message"].ToString());
+                    AgainStart();
                 }
             }
             else if (mWebRequestEventArgs.WebReqEnum == WebRequestEnum.GET_USER_INFO)

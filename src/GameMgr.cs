@@ -111,6 +111,7 @@ namespace ValneVio
         {
             AndroidJavaObject JlGG = new AndroidJavaObject("com.fruitLianLianKan.ZJKE.AD_SDK");
             JlGG.Call("JiLiGuangGao");
+            JlGG.Dispose();
         }
 
         /// <summary>
@@ -152,7 +153,6 @@ namespace ValneVio
             string imgSaveUrl = saveInvitationHead + "/ZJKE_" + MonoSingleton<GameMgr>.INS.mPlayerInfo.InvitaitionCode + ".png";
 
             Log.Info("imgSaveUrl " + imgSaveUrl);
-            jo.Call("ScanFile", imgSaveUrl);
 
             //截图本地存储之前 先判断是否存在
             if (System.IO.Directory.Exists(imgSaveUrl))
@@ -162,6 +162,8 @@ namespace ValneVio
 
             //将Texture导出为图片   
             System.IO.File.WriteAllBytes(imgSaveUrl, screenTure.EncodeToPNG());
+            Destroy(screenTure);
+            jo.Call("ScanFile", imgSaveUrl);
             yield return new WaitForEndOfFrame();
 
             //回调给Lua处理分享图片

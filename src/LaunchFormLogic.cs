@@ -177,12 +177,10 @@ namespace ValneVio
             {
                 btnGetVerifyCode.transform.FindText("").text = $"({valueVar}s后重试)";
             }
-            // valueVar was read when the panel opened and is never updated here, so the button
-            // only sends while that snapshot was -100, even after a countdown it started has
-            // finished; reopening the panel reads it again.
+            // The countdown is read again on each tap, so the button sends only while none runs.
             btnGetVerifyCode.AddListenerClick(() =>
             {
-                if (valueVar == -100)
+                if (CountDownUtility.INS.GetCountDownTimer(CountDownEnum.VERIFY_CODE_LOGIN) == -100)
                 {
                     if (inpPhoneNumb.text == "")
                     {
@@ -268,7 +266,7 @@ namespace ValneVio
             }
             btnGetVerifyCode.AddListenerClick(() =>
             {
-                if (valueVar == -100)
+                if (CountDownUtility.INS.GetCountDownTimer(CountDownEnum.REGISTER_LOGIN) == -100)
                 {
                     if (inpPhoneNumb.text == "")
                     {

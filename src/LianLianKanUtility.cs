@@ -398,11 +398,11 @@ namespace ValneVio
             {
                 if (startPoint.x > endPoint.x)
                 {
-                    // Walks from the smaller x up. For example, start x=5 and end x=2 yields
-                    // x=2,3,4,5.
+                    // Walks from start down to end. For example, start x=5 and end x=2 yields
+                    // x=5,4,3,2.
                     for (int i = 0; i <= startPoint.x - endPoint.x; i++)
                     {
-                        Vector2Int isDirectConnentCellPoint = new Vector2Int(endPoint.x + i, startPoint.y);
+                        Vector2Int isDirectConnentCellPoint = new Vector2Int(startPoint.x - i, startPoint.y);
                         if (CheckIsBlock(isDirectConnentCellPoint) && !isOverBorder)
                         {
                             relayPoint.Clear();
@@ -671,9 +671,10 @@ namespace ValneVio
             for (int i = 1; i < distanceSearchLength; i++)
             {
                 Vector2Int firstSearchPoint = GetDoubleLineNextSearchPoint(startPoint, searchDir, i);
-                // This does not depend on i, so every candidate corner is joined to the same cell
-                // next to the target.
-                Vector2Int secondSearchPoint = GetDoubleLineNextSearchPoint(endPoint, GetReverseSearchDir(searchDir), 1);
+                // The second corner lies on the target's line, level with the first corner when
+                // that corner is between the two cells.
+                int secondInterval = (searchDir == DirEnum.UP || searchDir == DirEnum.DOWN) ? Mathf.Abs(endPoint.y - firstSearchPoint.y) : Mathf.Abs(endPoint.x - firstSearchPoint.x);
+                Vector2Int secondSearchPoint = GetDoubleLineNextSearchPoint(endPoint, GetReverseSearchDir(searchDir), secondInterval);
 
 
                 //  障碍格子
@@ -692,11 +693,13 @@ namespace ValneVio
                 needConnentPoint.Add(firstSearchPoint);
 
                 var linkPoint_2 = DirectConnent(firstSearchPoint, secondSearchPoint);
+                var linkPoint_3 = DirectConnent(secondSearchPoint, endPoint);
 
-                if (linkPoint_2.Count > 0)
+                if (linkPoint_2.Count > 0 && linkPoint_3.Count > 0)
                 {
                     needConnentPoint.Insert(0, FirstItemCell.CurrCellPoint);
                     needConnentPoint.AddRange(linkPoint_2);
+                    needConnentPoint.AddRange(linkPoint_3);
                     needConnentPoint.Add(LastItemCell.CurrCellPoint);
 
                     ConversionLinkUIPath(needConnentPoint);

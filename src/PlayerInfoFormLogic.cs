@@ -466,9 +466,8 @@ namespace ValneVio
 
             btnGetVerifyCode.AddListenerClick(delegate ()
             {
-                // The request and the 60-second countdown only start when the timer read on
-                // opening was idle.
-                if (timer == -100f)
+                // The request and the 60-second countdown only start while no countdown runs.
+                if (MonoSingleton<CountDownUtility>.INS.GetCountDownTimer(CountDownEnum.SET_NEW_PWD) == -100f)
                 {
                     if (inpPhoneNumb.text == "")
                     {
@@ -585,7 +584,7 @@ namespace ValneVio
 
             btnGetVerifyCode.AddListenerClick(delegate ()
             {
-                if (timer == -100f)
+                if (MonoSingleton<CountDownUtility>.INS.GetCountDownTimer(CountDownEnum.SET_BIND_PHONE_CODE) == -100f)
                 {
                     if (inp_Phone.text == "")
                     {

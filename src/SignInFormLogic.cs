@@ -145,8 +145,11 @@ namespace ValneVio
             }
             else if (ne.WebReqEnum == WebRequestEnum.DAILY_CHECK_IN)
             {
-                // For a daily check-in reply, data is the gold reward as an integer.
-                OnShowSignInSucc(int.Parse(jsonData["data"].ToString()));
+                // For a successful daily check-in reply, data is the gold reward as an integer.
+                if (int.Parse(jsonData["state"].ToString()) == 200)
+                {
+                    OnShowSignInSucc(int.Parse(jsonData["data"].ToString()));
+                }
             }
         }
     }

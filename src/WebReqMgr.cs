@@ -41,7 +41,7 @@ namespace ValneVio
             UnityGameFramework.Runtime.Log.Info("OnWebRequestSuccess  " + StripQuery(ne.WebRequestUri));
 
             // 下载头像的请求单独走
-            if (WebUtility.dicWebRequest[ne.SerialId] == WebRequestEnum.DOWN_LOAD_HEAD)
+            if (WebUtility.dicWebRequest.ContainsKey(ne.SerialId) && WebUtility.dicWebRequest[ne.SerialId] == WebRequestEnum.DOWN_LOAD_HEAD)
             {
                 // 头像下载
                 byte[] data = ne.GetWebResponseBytes();
@@ -54,7 +54,7 @@ namespace ValneVio
             }
             else
             {
-                if (WebUtility.dicWebRequest[ne.SerialId] == WebRequestEnum.LOGIN_OUT)
+                if (WebUtility.dicWebRequest.ContainsKey(ne.SerialId) && WebUtility.dicWebRequest[ne.SerialId] == WebRequestEnum.LOGIN_OUT)
                 {
                     MonoSingleton<UIMgr>.INS.CloseAllUIForm();
                     MonoSingleton<UIMgr>.INS.OpenUIForm(UIFormId.LaunchForm);

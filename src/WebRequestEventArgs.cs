@@ -93,6 +93,8 @@ namespace ValneVio
             SerialId = 0;
             WebRequestUri = null;
             UserData = null;
+            WebReqEnum = WebRequestEnum.UNKNOWN;
+            RespData = null;
         }
 
     }

@@ -185,10 +185,13 @@ namespace ValneVio.Tests
                 Tap(pair[0]);
                 Tap(pair[1]);
                 Assert.DoesNotContain("Audio/10001", game.Playing("Sound"));
+                FruitItemCell third = Live(game).Except(pair).First();
+                Tap(third);
                 game.Frames(3);
                 Assert.True(game.Shows("tran_ItemCellGroup/EffectLine"));
                 game.Seconds(0.6f);
                 Assert.All(pair, t => Assert.True(t.IsEliminate && !t.gameObject.activeSelf));
+                Assert.False(third.IsSelected || third.IsEliminate);
                 Assert.False(game.Shows("tran_ItemCellGroup/EffectLine"));
                 Assert.True(Play(game, 1));
             }
@@ -224,6 +227,14 @@ namespace ValneVio.Tests
                 WinAt(game, 19);
                 Assert.Equal(1, Stars(game));
                 Assert.Equal("+14 金币", game.Text("txt_Award"));
+
+                // A win that the server refuses shows why and deals the next round.
+                game.Click("tran_GameSuccess/btn_ReturnMain", 1);
+                Global.UserToken = "expired";
+                WinAt(game, 120);
+                Assert.Contains("登录已失效，请重新登录", game.Tips());
+                Assert.False(game.Shows("tran_GameSuccess"));
+                Assert.Equal(Tiles(game).Count, Live(game).Count);
             }
         }
 

@@ -72,6 +72,11 @@ namespace ValneVio.Tests
             string line = Output.Snapshot().Last(l => l.StartsWith("SMS " + phone + " "));
             return line.Split(' ')[2];
         }
+
+        public static int CodesSent(string phone)
+        {
+            return Output.Snapshot().Count(l => l.StartsWith("SMS " + phone + " "));
+        }
     }
 
     /// <summary>

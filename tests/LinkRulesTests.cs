@@ -71,6 +71,9 @@ namespace ValneVio.Tests
             Assert.True(Links(utility, cells));
             Assert.False(utility.IsDirectLinkPathEliminate || utility.IsOverBorderEliminate || utility.IsDoubleLineParallelEliminate);
             Assert.Equal(new[] { new Vector2(120, 0), new Vector2(240, 0), new Vector2(240, -120) }, utility.GetLinkPaths());
+            utility = Rules(out cells, "A..", "XX.", "XXA");
+            Assert.True(utility.CheckIsEliminate(cells[8], cells[0]));
+            Assert.Equal(new[] { new Vector2(240, -240), new Vector2(240, -120), new Vector2(240, 0), new Vector2(120, 0), new Vector2(0, 0) }, utility.GetLinkPaths());
             utility = Rules(out cells, "XXXX", ".XAX", ".X.X", "A..X", "XXXX");
             Assert.True(Links(utility, cells));
 
@@ -88,6 +91,9 @@ namespace ValneVio.Tests
             utility = Rules(out cells, "A.X", "X.X", "X.A");
             Assert.True(Links(utility, cells));
             Assert.False(utility.IsDirectLinkPathEliminate || utility.IsOverBorderEliminate || utility.IsDoubleLineParallelEliminate);
+            utility = Rules(out cells, "A.XX", "X.XX", "X..A");
+            Assert.True(Links(utility, cells));
+            Assert.Equal(new[] { new Vector2(0, 0), new Vector2(120, 0), new Vector2(120, -120), new Vector2(120, -240), new Vector2(240, -240), new Vector2(360, -240) }, utility.GetLinkPaths().Distinct());
 
             // Parallel detours: inside the board and out past its edge.
             utility = Rules(out cells, "XA.", "XX.", "XA.");

@@ -168,6 +168,13 @@ namespace ValneVio.Tests
             Assert.Equal(new[] { "关卡3星1次 (限新关卡)", "关卡3星3次 (限新关卡)", "关卡3星5次 (限新关卡)", "观看视频5次", "填写好友邀请码" }, titles);
             Assert.False(Task(game, "关卡3星1次 (限新关卡)").Find("btn_Receive").GetComponent<Button>().interactable);
 
+            // A game's video reward starts the 10 s wait before the next video.
+            com.unity3d.player.UnityPlayer.UnitySendMessage("AndroidCallBack", "AndroidCallRewardAdvertising", "");
+            game.Settle();
+            ClickIn(game, Task(game, "观看视频5次"), "btn_ShowAD");
+            Assert.False(GameMgr.INS.IsNormalWatchAD);
+            game.Seconds(10);
+
             for (int i = 0; i < 5; i++)
             {
                 ClickIn(game, Task(game, "观看视频5次"), "btn_ShowAD");

@@ -170,6 +170,10 @@ namespace ValneVio.Tests
                 Assert.StartsWith("UPDATE_TOKEN http://api.game.example:81/llk/User/RefreshToken True {", fields);
                 Assert.Equal(0, seen.SerialId);
                 Assert.Null(seen.WebRequestUri);
+
+                // A request that the game did not register is passed over.
+                GameEntry.WebRequest.AddWebRequest("http://test.game.example:8702/h5/Advisit/add", System.Text.Encoding.UTF8.GetBytes("{}&"));
+                game.Settle();
             }
         }
 

@@ -84,12 +84,17 @@ namespace ValneVio.Tests
                 Assert.Equal("(59s后重试)", game.Text(Button));
                 game.Seconds(1);
                 Assert.Equal("(58s后重试)", game.Text(Button));
+                int sent = Server.CodesSent(phone);
+                game.Click(Button);
+                Assert.Equal(sent, Server.CodesSent(phone));
                 game.Click("tran_CodeLogin/btn_Close");
                 game.Click("tran_PhoneLogin/btn_CodeLogin");
                 Assert.Matches(@"^\(5[67]s后重试\)$", game.Text(Button));
                 game.Seconds(58);
                 Assert.Equal("获取验证码", game.Text(Button));
                 game.Type("tran_CodeLogin/inp_PhoneNumb", phone);
+                game.Click(Button);
+                Assert.Equal(sent + 1, Server.CodesSent(phone));
                 game.Type("tran_CodeLogin/inp_Code", Server.LastCode(phone));
                 game.Click("tran_CodeLogin/btn_Confirm");
                 SignedIn(game);
@@ -107,6 +112,8 @@ namespace ValneVio.Tests
             game.Type("tran_Register/inp_Pwd", "pw1");
             game.Click("tran_Register/btn_GetVerifyCode");
             Assert.Equal("(59s后重试)", game.Text("tran_Register/btn_GetVerifyCode"));
+            game.Click("tran_Register/btn_GetVerifyCode");
+            Assert.Equal(1, Server.CodesSent(phone));
             game.Type("tran_Register/inp_Code", "wrong");
             game.Click("tran_Register/btn_Confirm");
             Assert.Equal(new[] { "验证码错误" }, game.Tips());

@@ -4,7 +4,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : IDisposable
     {
         private readonly Type m_Class;
         private readonly object m_Instance;
@@ -49,6 +49,11 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args)
         {
             return Wrap<T>(Invoke(methodName, args));
+        }
+
+        // Releases the Java reference; the stand-in holds none.
+        public void Dispose()
+        {
         }
 
         private object Invoke(string methodName, object[] args)
