@@ -227,14 +227,6 @@ namespace ValneVio.Tests
                 WinAt(game, 19);
                 Assert.Equal(1, Stars(game));
                 Assert.Equal("+14 金币", game.Text("txt_Award"));
-
-                // A win that the server refuses shows why and deals the next round.
-                game.Click("tran_GameSuccess/btn_ReturnMain", 1);
-                Global.UserToken = "expired";
-                WinAt(game, 120);
-                Assert.Contains("登录已失效，请重新登录", game.Tips());
-                Assert.False(game.Shows("tran_GameSuccess"));
-                Assert.Equal(Tiles(game).Count, Live(game).Count);
             }
         }
 

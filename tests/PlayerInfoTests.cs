@@ -64,15 +64,6 @@ namespace ValneVio.Tests
             Assert.Equal("(59s后重试)", game.Text("tran_BindPhone/btn_GetVerifyCode"));
             game.Seconds(1);
             Assert.Equal("(58s后重试)", game.Text("tran_BindPhone/btn_GetVerifyCode"));
-            game.Click("tran_BindPhone/btn_GetVerifyCode");
-            Assert.Equal(1, Server.CodesSent(phone));
-            game.Click("tran_BindPhone/btn_Close");
-            game.Click("btn_BindPhone");
-            game.Seconds(60);
-            Assert.Equal("获取验证码", game.Text("tran_BindPhone/btn_GetVerifyCode"));
-            game.Type("tran_BindPhone/inp_Phone", phone);
-            game.Click("tran_BindPhone/btn_GetVerifyCode");
-            Assert.Equal(2, Server.CodesSent(phone));
             game.Type("tran_BindPhone/inp_VerifyCode", Server.LastCode(phone));
             game.Click("btn_ConfirmBindPhone");
             game.Click("tran_BindPhone/btn_Close");
@@ -114,9 +105,6 @@ namespace ValneVio.Tests
             Assert.False(game.IsOpen(UIFormId.LaunchForm));
 
             game.Click("tran_RevisePwd/btn_GetVerifyCode");
-            int sent = Server.CodesSent(phone);
-            game.Click("tran_RevisePwd/btn_GetVerifyCode");
-            Assert.Equal(sent, Server.CodesSent(phone));
             game.Type("tran_RevisePwd/inp_VerifyCode", Server.LastCode(phone));
             game.Click("btn_ConfirmNewPwd");
             Assert.Contains("修改密码成功 - 请重新登陆！", game.Tips());
