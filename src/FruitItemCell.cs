@@ -146,7 +146,7 @@ namespace ValneVio {
             EffectSelected.PlayEffect(EffectEnum.SELECTED_FRUIT, isRepeat: true);
             //回调给对象进行管理
             mMainFormLogic.ResponseSelectedState(this);
-            GameEntry.Sound.PlaySound(10000);
+            GameEntry.Sound.PlaySound((int)AudioEnum.SOUND_DROP_CELL);
         }
 
         /// <summary>

@@ -119,7 +119,7 @@ namespace ValneVio
             view.txt_Gold.text = $"{MonoSingleton<GameMgr>.INS.mPlayerInfo.Gold}";
             view.tran_GameSuccess.gameObject.SetActive(false);
             view.tran_GameFail.gameObject.SetActive(false);
-            GameEntry.Sound.PlayMusic(203);
+            GameEntry.Sound.PlayMusic((int)AudioEnum.MUSIC_GAME_BG);
         }
 
         /// <summary>
@@ -327,11 +327,11 @@ namespace ValneVio
             // is picked half the time.
             if (Random.Range(0, 2) == 0)
             {
-                GameEntry.Sound.PlaySound(10004);
+                GameEntry.Sound.PlaySound((int)AudioEnum.SOUND_GAME_FIAL_0);
             }
             else
             {
-                GameEntry.Sound.PlaySound(10005);
+                GameEntry.Sound.PlaySound((int)AudioEnum.SOUND_GAME_FIAL_1);
             }
 
             view.tran_GameFail.FindSpine("spine_Fail").gameObject.SetActive(true);
@@ -505,7 +505,7 @@ namespace ValneVio
             // a removal.
             if (!LLK_Utility.CheckIsEliminate(SelectedItemCells[0], SelectedItemCells[1]))
             {
-                GameEntry.Sound.PlaySound(10001);
+                GameEntry.Sound.PlaySound((int)AudioEnum.SOUND_LINK_CELL_ERROR);
                 ClearSelectedItemCell();
                 return;
             }
@@ -785,7 +785,7 @@ namespace ValneVio
                 // IsCountDownWarning is reset.
                 if (countDownTime <= 10 && !IsCountDownWarning)
                 {
-                    CountDownWarningSerial = GameEntry.Sound.PlaySound(10002).Value;
+                    CountDownWarningSerial = GameEntry.Sound.PlaySound((int)AudioEnum.SOUND_COUNT_DOWN_WARNING).Value;
                     IsCountDownWarning = true;
                 }
 
@@ -1239,7 +1239,7 @@ namespace ValneVio
             IsPauseGame = true;
             if (starCount > 0)
             {
-                int sound_star_win_number = 10006;
+                int sound_star_win_number = (int)AudioEnum.SOUND_STAR_WIN_0;
                 for (int i = 0; i < starCount; i++)
                 {
                     view.tran_GameInfo.FindTran("img_StarLv_" + i).Find("img_Star").gameObject.SetActive(true);
@@ -1279,7 +1279,7 @@ namespace ValneVio
             yield return new WaitForSeconds(0.5f);
             view.tran_GameSuccess.gameObject.SetActive(true);
 
-            GameEntry.Sound.PlaySound(10003);
+            GameEntry.Sound.PlaySound((int)AudioEnum.SOUND_GAME_WIN);
         }
         #endregion
 

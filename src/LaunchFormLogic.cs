@@ -44,7 +44,7 @@ namespace ValneVio
             HideAllLoginPanel();
             ShowLogin();
 
-            GameEntry.Sound.PlayMusic(201);
+            GameEntry.Sound.PlayMusic((int)AudioEnum.MUSIC_LOGIN_BG);
             // test
             view.btn_TestEnterGame.gameObject.SetActive(false);
 
@@ -350,7 +350,7 @@ namespace ValneVio
         /// <summary> 手机登陆 </summary>
         private void OnClick_PhoneLogin(GameObject btnGo)
         {
-            GameEntry.Sound.PlayUISound(10001);
+            GameEntry.Sound.PlayUISound((int)AudioEnum.UI_SOUND_BUTTON_CLICK);
             HideAllLoginPanel();
 
             // Same reset-then-slide pattern as the other panels: jump to -1000, activate, slide to
@@ -394,7 +394,7 @@ namespace ValneVio
         /// <summary> 测试进入游戏 </summary>
         private void OnClick_TestEnterGame(GameObject btnGo)
         {
-            GameEntry.Sound.PlayUISound(10001);
+            GameEntry.Sound.PlayUISound((int)AudioEnum.UI_SOUND_BUTTON_CLICK);
             // Offline entry with user id 0 and the online flag false; MainForm then queries user
             // info with id 0.
             GameMgr.INS.OnInit(0, false);

@@ -51,7 +51,7 @@ namespace ValneVio
             // this one, so mostly only this handler stays subscribed.
             GameEntry.Event.Subscribe(WebRequestEventArgs.EventId, OnWebRespSucc);
 
-            GameEntry.Sound.PlayMusic(202);
+            GameEntry.Sound.PlayMusic((int)AudioEnum.MUSIC_MAIN_BG);
         }
 
         protected override void OnClose(bool isShutdown, object userData)
@@ -74,26 +74,26 @@ namespace ValneVio
 
         private void Click_EnterGame(GameObject btnGo)
         {
-            GameEntry.Sound.PlayUISound(10001);
+            GameEntry.Sound.PlayUISound((int)AudioEnum.UI_SOUND_BUTTON_CLICK);
             UIMgr.INS.OpenUIForm(UIFormId.GameForm);
             UIMgr.INS.CloseUIForm(UIFormId.MainForm);
         }
 
         private void Click_Sign(GameObject btnGo)
         {
-            GameEntry.Sound.PlayUISound(10001);
+            GameEntry.Sound.PlayUISound((int)AudioEnum.UI_SOUND_BUTTON_CLICK);
             UIMgr.INS.OpenUIForm(UIFormId.SignInForm);
         }
 
         private void Click_DailyTask(GameObject btnGo)
         {
-            GameEntry.Sound.PlayUISound(10001);
+            GameEntry.Sound.PlayUISound((int)AudioEnum.UI_SOUND_BUTTON_CLICK);
             UIMgr.INS.OpenUIForm(UIFormId.DailyTaskFrom);
         }
 
         private void Click_PlayerInfo(GameObject btnGo)
         {
-            GameEntry.Sound.PlayUISound(10001);
+            GameEntry.Sound.PlayUISound((int)AudioEnum.UI_SOUND_BUTTON_CLICK);
             UIMgr.INS.OpenUIForm(UIFormId.PlayerInfoForm);
         }
 

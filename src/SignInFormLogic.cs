@@ -120,7 +120,7 @@ namespace ValneVio
             this.view.tran_SignInSucc.gameObject.SetActive(true);
             //加载金币动画
             UIComponentExpand.FindSpriteAnim(view.tran_SignInSucc, "imgGoldAnimation").PlayEffect(EffectEnum.SIGN_IN_GOLD, null, true);
-            GameEntry.Sound.PlaySound(10003);
+            GameEntry.Sound.PlaySound((int)AudioEnum.SOUND_GAME_WIN);
 
         }
 

@@ -225,7 +225,7 @@ namespace ValneVio
             {
                 if (unityAction != null)
                 {
-                    GameEntry.Sound.PlayUISound(10001);
+                    GameEntry.Sound.PlayUISound((int)AudioEnum.UI_SOUND_BUTTON_CLICK);
                     unityAction();
                 }
             });
