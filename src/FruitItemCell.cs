@@ -37,18 +37,18 @@ namespace ValneVio {
 
         private RectTransform rootRectTran;
 
-        private GameFormLogic mMainFormLogic;
+        private GameFormLogic mGameFormLogic;
 
         #region 系统方法
         /// <summary>
         /// 初始化水果属性信息
         /// </summary>
-        public void OnInit(int id, string spriteName, Vector2 point, GameFormLogic mainFormLogic) {
+        public void OnInit(int id, string spriteName, Vector2 point, GameFormLogic gameFormLogic) {
             this.Id = id;
             this.FruitName = spriteName;
             CurrItemUI_Vec2 = point;
             CurrCellPoint = Vector2Int.zero;
-            mMainFormLogic = mainFormLogic;
+            mGameFormLogic = gameFormLogic;
 
             IsSelected = false;
             IsEliminate = false;
@@ -145,7 +145,7 @@ namespace ValneVio {
             //开启选中特效动画
             EffectSelected.PlayEffect(EffectEnum.SELECTED_FRUIT, isRepeat: true);
             //回调给对象进行管理
-            mMainFormLogic.ResponseSelectedState(this);
+            mGameFormLogic.ResponseSelectedState(this);
             GameEntry.Sound.PlaySound((int)AudioEnum.SOUND_DROP_CELL);
         }
 

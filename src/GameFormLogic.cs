@@ -435,12 +435,12 @@ namespace ValneVio
         private void UpdateAudioStatus()
         {
             Button btn_MusicSwtich = view.tran_Pause.FindButton("btn_MusicSwitch");
-            Button btn_SoundType = view.tran_Pause.FindButton("btn_SoundSwitch");
+            Button btn_SoundSwitch = view.tran_Pause.FindButton("btn_SoundSwitch");
 
             btn_MusicSwtich.transform.FindTran("img_Kai").gameObject.SetActive(false);
             btn_MusicSwtich.transform.FindTran("img_Guan").gameObject.SetActive(false);
-            btn_SoundType.transform.FindTran("img_Kai").gameObject.SetActive(false);
-            btn_SoundType.transform.FindTran("img_Guan").gameObject.SetActive(false);
+            btn_SoundSwitch.transform.FindTran("img_Kai").gameObject.SetActive(false);
+            btn_SoundSwitch.transform.FindTran("img_Guan").gameObject.SetActive(false);
 
             bool isMusicOn = GameUtility.GetMusicSwitch();
             bool isSoundOn = GameUtility.GetSoundSwitch();
@@ -454,11 +454,11 @@ namespace ValneVio
             }
             if (isSoundOn)
             {
-                btn_SoundType.transform.FindTran("img_Kai").gameObject.SetActive(true);
+                btn_SoundSwitch.transform.FindTran("img_Kai").gameObject.SetActive(true);
             }
             else
             {
-                btn_SoundType.transform.FindTran("img_Guan").gameObject.SetActive(true);
+                btn_SoundSwitch.transform.FindTran("img_Guan").gameObject.SetActive(true);
             }
 
             GameEntry.Sound.Mute("Music", !isMusicOn);
@@ -604,7 +604,7 @@ namespace ValneVio
 
             #region - 音频开关状态 -
             Button btn_MusicSwtich = view.tran_Pause.FindButton("btn_MusicSwitch");
-            Button btn_SoundType = view.tran_Pause.FindButton("btn_SoundSwitch");
+            Button btn_SoundSwitch = view.tran_Pause.FindButton("btn_SoundSwitch");
 
             UpdateAudioStatus();
             // These locals are captured by the switch listeners. Each toggle flips its own copy
@@ -621,11 +621,11 @@ namespace ValneVio
             }
             if (isSoundOn)
             {
-                btn_SoundType.transform.FindTran("img_Kai").gameObject.SetActive(true);
+                btn_SoundSwitch.transform.FindTran("img_Kai").gameObject.SetActive(true);
             }
             else
             {
-                btn_SoundType.transform.FindTran("img_Guan").gameObject.SetActive(true);
+                btn_SoundSwitch.transform.FindTran("img_Guan").gameObject.SetActive(true);
             }
 
             // 音乐开关
@@ -637,7 +637,7 @@ namespace ValneVio
                 UpdateAudioStatus();
             });
             // 声音开关
-            btn_SoundType.AddListenerClick(() =>
+            btn_SoundSwitch.AddListenerClick(() =>
             {
                 isSoundOn = !isSoundOn;
                 GameUtility.SaveSoundSwitch(isSoundOn, isMusicOn);
@@ -663,14 +663,14 @@ namespace ValneVio
         /// </summary>
         private void OnWebRespSucc(object sender, GameEventArgs e)
         {
-            WebRequestEventArgs mWebRequestEventArgs = (WebRequestEventArgs)e;
+            WebRequestEventArgs webRequestEventArgs = (WebRequestEventArgs)e;
            
-            Log.Info("GameFormLogic: " + mWebRequestEventArgs.WebReqEnum.ToString() + "   " + mWebRequestEventArgs.RespData + " -> " + RewardCount);
-            JsonData resp = JsonMapper.ToObject(mWebRequestEventArgs.RespData);
+            Log.Info("GameFormLogic: " + webRequestEventArgs.WebReqEnum.ToString() + "   " + webRequestEventArgs.RespData + " -> " + RewardCount);
+            JsonData resp = JsonMapper.ToObject(webRequestEventArgs.RespData);
             // This is parsed for every request type, so a response without "state" throws before
             // the type check.
             int state = int.Parse(resp["state"].ToString());
-            if (mWebRequestEventArgs.WebReqEnum == WebRequestEnum.GAME_SUCC_REWARD)
+            if (webRequestEventArgs.WebReqEnum == WebRequestEnum.GAME_SUCC_REWARD)
             {
                 if (state == 200)
                 {
@@ -696,7 +696,7 @@ namespace ValneVio
                     AgainStart();
                 }
             }
-            else if (mWebRequestEventArgs.WebReqEnum == WebRequestEnum.GET_USER_INFO)
+            else if (webRequestEventArgs.WebReqEnum == WebRequestEnum.GET_USER_INFO)
             {
                 if (state == 200)
                 {
@@ -713,8 +713,8 @@ namespace ValneVio
         /// </summary>
         private void OnUINotifyEvents(object sender, GameEventArgs e)
         {
-            UINotifyEventArgs mUINotifyEventArgs = (UINotifyEventArgs)e;
-            if (mUINotifyEventArgs.mUINotifyEvent == UINotifyEvent.NOTIFY_REWARD_AD)
+            UINotifyEventArgs uiNotifyEventArgs = (UINotifyEventArgs)e;
+            if (uiNotifyEventArgs.mUINotifyEvent == UINotifyEvent.NOTIFY_REWARD_AD)
             {
                 if (GameIsWin)
                 {
@@ -746,7 +746,7 @@ namespace ValneVio
             }
             // A failed ad only restores the button label and removes the mask. Time and reward
             // stay unchanged.
-            if (mUINotifyEventArgs.mUINotifyEvent == UINotifyEvent.NOTIFY_REWARD_AD_FAIL)
+            if (uiNotifyEventArgs.mUINotifyEvent == UINotifyEvent.NOTIFY_REWARD_AD_FAIL)
             {
                 if (GameIsWin)
                 {
@@ -905,8 +905,8 @@ namespace ValneVio
             if (LinkCellPaths.Count == 2)                   // 直线口型
             {
                 Vector3 betweenPos = GetBetweenPoint(LinkCellPaths[0], LinkCellPaths[1], 0.5f);
-                DirEnum IsLinkLineHorizontalDir = LLK_Utility.IsLinkLineHorizontalDir(LinkCellPaths[0], LinkCellPaths[1]);
-                GenerateLinkLine(betweenPos, IsLinkLineHorizontalDir);
+                DirEnum linkLineDir = LLK_Utility.GetLinkLineDir(LinkCellPaths[0], LinkCellPaths[1]);
+                GenerateLinkLine(betweenPos, linkLineDir);
                 yield return new WaitForSeconds(0.1f);
                 ClearSelectedItemCell(true);
                 yield break;
@@ -944,14 +944,14 @@ namespace ValneVio
                     // skipped.
                     if (curConnectPoint == lastConnectPoint) continue;
                     Vector3 lineToPos = GetBetweenPoint(curConnectPoint, lastConnectPoint, 0.5f);
-                    DirEnum isLinkLineHorizontalDir = LLK_Utility.IsLinkLineHorizontalDir(curConnectPoint, lastConnectPoint);
+                    DirEnum linkLineDir = LLK_Utility.GetLinkLineDir(curConnectPoint, lastConnectPoint);
                     // For an UNKNOWN direction the line is moved to the current point's x and
                     // keeps the midpoint's y.
-                    if (isLinkLineHorizontalDir == DirEnum.UNKNOWN)     // 如果是横着连接线，那么横着连接的线会位于中线位置，所以需要重新设置一下高度
+                    if (linkLineDir == DirEnum.UNKNOWN)     // 如果是横着连接线，那么横着连接的线会位于中线位置，所以需要重新设置一下高度
                     {
                         lineToPos = new Vector3(curConnectPoint.x, lineToPos.y);
                     }
-                    GenerateLinkLine(lineToPos, isLinkLineHorizontalDir);
+                    GenerateLinkLine(lineToPos, linkLineDir);
                 }
                 else                                          // 既不是第 1 个连接点，也不是最后一个连接点
                 {
@@ -959,8 +959,8 @@ namespace ValneVio
                     Vector2 nextConnectPoint = LinkCellPaths[i + 1];
                     if (curConnectPoint == nextConnectPoint) continue;
                     Vector3 lineToPos = GetBetweenPoint(curConnectPoint, nextConnectPoint, 0.5f);
-                    DirEnum isLinkLineHorizontalDir = LLK_Utility.IsLinkLineHorizontalDir(curConnectPoint, nextConnectPoint);
-                    if (isLinkLineHorizontalDir == DirEnum.UNKNOWN) // 目前要连接的线，是一个横线
+                    DirEnum linkLineDir = LLK_Utility.GetLinkLineDir(curConnectPoint, nextConnectPoint);
+                    if (linkLineDir == DirEnum.UNKNOWN) // 目前要连接的线，是一个横线
                     {
                         // 连接方块特殊情况：横向最后一个方块 3 个连线，可能会出现 中途的连线直接将 2 个方块连接的情况，如果频繁出现之前的上下的连线，
                         // 那么会导致直接将 2 个连接点通过一条线直接链接起来，这是不合理的，因此如果目前的连接点不是处在横向的范围，那么不能直接将连接点位置放在一起，
@@ -972,12 +972,12 @@ namespace ValneVio
                             lineToPos = new Vector3(curConnectPoint.x, lineToPos.y);
                         }
                     }
-                    GenerateLinkLine(lineToPos, isLinkLineHorizontalDir);
+                    GenerateLinkLine(lineToPos, linkLineDir);
                     // Only known directions are remembered. An UNKNOWN segment never overwrites
                     // the last direction.
-                    if (isLinkLineHorizontalDir != DirEnum.UNKNOWN) // 上一个方向是上下方向
+                    if (linkLineDir != DirEnum.UNKNOWN) // 上一个方向是上下方向
                     {
-                        lastLineDir = isLinkLineHorizontalDir;
+                        lastLineDir = linkLineDir;
                     }
                 }
             }

@@ -40,11 +40,11 @@ namespace ValneVio
 
             int[] ranks = { 4, 6, 8 };
 
-            int Cut = UnityEngine.Random.Range(4, 9);
+            int rowCount = UnityEngine.Random.Range(4, 9);
 
             int num = UnityEngine.Random.Range(0, ranks.Length);
 
-            return new int[] { Cut, ranks[num], 120 };
+            return new int[] { rowCount, ranks[num], 120 };
 
         }
 

@@ -168,14 +168,14 @@ namespace ValneVio
 
             // -100 is the value checked to mean no countdown is running; any other value is the
             // seconds left.
-            float valueVar = CountDownUtility.INS.GetCountDownTimer(CountDownEnum.VERIFY_CODE_LOGIN);
-            if (valueVar == -100)
+            float timer = CountDownUtility.INS.GetCountDownTimer(CountDownEnum.VERIFY_CODE_LOGIN);
+            if (timer == -100)
             {
                 btnGetVerifyCode.transform.FindText("").text = "获取验证码";
             }
             else
             {
-                btnGetVerifyCode.transform.FindText("").text = $"({valueVar}s后重试)";
+                btnGetVerifyCode.transform.FindText("").text = $"({timer}s后重试)";
             }
             // The countdown is read again on each tap, so the button sends only while none runs.
             btnGetVerifyCode.AddListenerClick(() =>
@@ -255,14 +255,14 @@ namespace ValneVio
 
             // Uses REGISTER_LOGIN rather than VERIFY_CODE_LOGIN, so a code requested here does not
             // block the sign-in panel's button.
-            float valueVar = CountDownUtility.INS.GetCountDownTimer(CountDownEnum.REGISTER_LOGIN);
-            if (valueVar == -100)
+            float timer = CountDownUtility.INS.GetCountDownTimer(CountDownEnum.REGISTER_LOGIN);
+            if (timer == -100)
             {
                 btnGetVerifyCode.transform.FindText("").text = "获取验证码";
             }
             else
             {
-                btnGetVerifyCode.transform.FindText("").text = $"({valueVar}s后重试)";
+                btnGetVerifyCode.transform.FindText("").text = $"({timer}s后重试)";
             }
             btnGetVerifyCode.AddListenerClick(() =>
             {

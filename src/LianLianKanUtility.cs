@@ -290,7 +290,7 @@ namespace ValneVio
         /// stays (0,0), which can give a wrong direction. Note that y growing in cell space returns
         /// UP here, the opposite of GetNextSearchPoint.
         /// </summary>
-        public DirEnum IsLinkLineHorizontalDir(Vector2 previousPoint, Vector2 nextPoint)
+        public DirEnum GetLinkLineDir(Vector2 previousPoint, Vector2 nextPoint)
         {
             Vector2Int previousCeilPoint = Vector2Int.zero;
             Vector2Int nextCeilPoint = Vector2Int.zero;
@@ -402,15 +402,15 @@ namespace ValneVio
                     // x=5,4,3,2.
                     for (int i = 0; i <= startPoint.x - endPoint.x; i++)
                     {
-                        Vector2Int isDirectConnentCellPoint = new Vector2Int(startPoint.x - i, startPoint.y);
-                        if (CheckIsBlock(isDirectConnentCellPoint) && !isOverBorder)
+                        Vector2Int directConnentCellPoint = new Vector2Int(startPoint.x - i, startPoint.y);
+                        if (CheckIsBlock(directConnentCellPoint) && !isOverBorder)
                         {
                             relayPoint.Clear();
                             return relayPoint;
                         }
                         else
                         {
-                            relayPoint.Add(isDirectConnentCellPoint);
+                            relayPoint.Add(directConnentCellPoint);
                         }
                     }
                 }
@@ -418,15 +418,15 @@ namespace ValneVio
                 {
                     for (int i = 0; i <= endPoint.x - startPoint.x; i++)
                     {
-                        Vector2Int isDirectConnentCellPoint = new Vector2Int(startPoint.x + i, startPoint.y);
-                        if (CheckIsBlock(isDirectConnentCellPoint) && !isOverBorder)
+                        Vector2Int directConnentCellPoint = new Vector2Int(startPoint.x + i, startPoint.y);
+                        if (CheckIsBlock(directConnentCellPoint) && !isOverBorder)
                         {
                             relayPoint.Clear();
                             return relayPoint;
                         }
                         else
                         {
-                            relayPoint.Add(isDirectConnentCellPoint);
+                            relayPoint.Add(directConnentCellPoint);
                         }
                     }
                 }
@@ -439,15 +439,15 @@ namespace ValneVio
                     // y=4,3,2,1.
                     for (int i = 0; i <= startPoint.y - endPoint.y; i++)
                     {
-                        Vector2Int isDirectConnentCellPoint = new Vector2Int(startPoint.x, startPoint.y - i);
-                        if (CheckIsBlock(isDirectConnentCellPoint) && !isOverBorder)
+                        Vector2Int directConnentCellPoint = new Vector2Int(startPoint.x, startPoint.y - i);
+                        if (CheckIsBlock(directConnentCellPoint) && !isOverBorder)
                         {
                             relayPoint.Clear();
                             return relayPoint;
                         }
                         else
                         {
-                            relayPoint.Add(isDirectConnentCellPoint);
+                            relayPoint.Add(directConnentCellPoint);
                         }
                     }
                 }
@@ -455,15 +455,15 @@ namespace ValneVio
                 {
                     for (int i = 0; i <= endPoint.y - startPoint.y; i++)
                     {
-                        Vector2Int isDirectConnentCellPoint = new Vector2Int(startPoint.x, startPoint.y + i);
-                        if (CheckIsBlock(isDirectConnentCellPoint) && !isOverBorder)
+                        Vector2Int directConnentCellPoint = new Vector2Int(startPoint.x, startPoint.y + i);
+                        if (CheckIsBlock(directConnentCellPoint) && !isOverBorder)
                         {
                             relayPoint.Clear();
                             return relayPoint;
                         }
                         else
                         {
-                            relayPoint.Add(isDirectConnentCellPoint);
+                            relayPoint.Add(directConnentCellPoint);
                         }
                     }
                 }
@@ -1167,9 +1167,9 @@ namespace ValneVio
                 }
             }
 
-            foreach (var fruitItemCellFruitName in fruitItemCellDict)
+            foreach (var fruitItemCellGroup in fruitItemCellDict)
             {
-                int length = fruitItemCellDict[fruitItemCellFruitName.Key].Count;
+                int length = fruitItemCellDict[fruitItemCellGroup.Key].Count;
 
                 for (int i = 0; i < length; i++)
                 {
@@ -1179,10 +1179,10 @@ namespace ValneVio
                         count++;
 
                         //  首先不能是当前自己格子
-                        if (fruitItemCellFruitName.Value[i].gameObject == fruitItemCellFruitName.Value[j].gameObject)
+                        if (fruitItemCellGroup.Value[i].gameObject == fruitItemCellGroup.Value[j].gameObject)
                             continue;
 
-                        if (CheckIsEliminate(fruitItemCellFruitName.Value[i], fruitItemCellFruitName.Value[j]))
+                        if (CheckIsEliminate(fruitItemCellGroup.Value[i], fruitItemCellGroup.Value[j]))
                         {
                             LinkPathPoint.Clear();
                             return true;

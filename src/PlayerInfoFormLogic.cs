@@ -17,9 +17,9 @@ namespace ValneVio
         public Sprite defaultHead;
 
         /// <summary>
-        /// Duration in seconds of every panel slide, not a speed.
+        /// Duration in seconds of every panel slide.
         /// </summary>
-        private const float UI_MOVE_SPEED = 0.15f;
+        private const float UI_MOVE_DURATION = 0.15f;
 
         #region UIForm生命周期
         protected override void OnInit(object userData)
@@ -131,7 +131,7 @@ namespace ValneVio
                 view.tran_MainPanel.DOLocalMoveX(1200, 0).OnComplete(() =>
                 {
                     view.tran_MainPanel.gameObject.SetActive(true);
-                    view.tran_MainPanel.DOLocalMoveX(0, UI_MOVE_SPEED);
+                    view.tran_MainPanel.DOLocalMoveX(0, UI_MOVE_DURATION);
                 });
             }
             else
@@ -148,7 +148,7 @@ namespace ValneVio
 
                 // The main panel leaves to the right while the exchange panel enters from the
                 // left, giving one continuous sweep.
-                view.tran_MainPanel.DOLocalMoveX(1200, UI_MOVE_SPEED);
+                view.tran_MainPanel.DOLocalMoveX(1200, UI_MOVE_DURATION);
                 OnShowApplyExchange(true);
             });
 
@@ -188,11 +188,11 @@ namespace ValneVio
             int xMoveStartPos = -1200;
             if (isLeftIn == false) xMoveStartPos = 1200;
             // isLeftIn picks the entry side: true starts at -1200, false at 1200, and the panel
-            // then slides to 0 over UI_MOVE_SPEED seconds.
+            // then slides to 0 over UI_MOVE_DURATION seconds.
             view.tran_ApplyExchange.DOLocalMoveX(xMoveStartPos, 0).OnComplete(() =>
             {
                 view.tran_ApplyExchange.gameObject.SetActive(true);
-                view.tran_ApplyExchange.DOLocalMoveX(0, UI_MOVE_SPEED);
+                view.tran_ApplyExchange.DOLocalMoveX(0, UI_MOVE_DURATION);
             });
 
             view.tran_ApplyExchange.FindText("txt_ExchangeMoney").text = MonoSingleton<GameMgr>.INS.mPlayerInfo.ExchangeMoneys.ToString();
@@ -200,14 +200,14 @@ namespace ValneVio
             view.tran_ApplyExchange.FindButton("btn_ApplyExchange").AddListenerClick(() =>
             {
                 OnShowExchaneRecord();
-                view.tran_ApplyExchange.DOLocalMoveX(1200, UI_MOVE_SPEED);
+                view.tran_ApplyExchange.DOLocalMoveX(1200, UI_MOVE_DURATION);
             });
             view.tran_ApplyExchange.FindButton("btn_Close").AddListenerClick(() =>
             {
                 // Closing plays the reverse sweep: the main panel comes back from the right while
                 // this one leaves to the left.
                 OnShowMainPanel(true);
-                view.tran_ApplyExchange.DOLocalMoveX(-1200, UI_MOVE_SPEED);
+                view.tran_ApplyExchange.DOLocalMoveX(-1200, UI_MOVE_DURATION);
             });
         }
         #endregion //申请兑换界面
@@ -225,14 +225,14 @@ namespace ValneVio
             view.tran_ExchaneRecord.DOLocalMoveX(-1200, 0).OnComplete(() =>
             {
                 view.tran_ExchaneRecord.gameObject.SetActive(true);
-                view.tran_ExchaneRecord.DOLocalMoveX(0, UI_MOVE_SPEED);
+                view.tran_ExchaneRecord.DOLocalMoveX(0, UI_MOVE_DURATION);
             });
 
             view.tran_ExchaneRecord.FindButton("btn_Close").AddListenerClick(() =>
             {
                 // Record rows are destroyed only after the slide-out finishes, so the list stays
                 // visible while it animates away.
-                view.tran_ExchaneRecord.DOLocalMoveX(-1200, UI_MOVE_SPEED).OnComplete(() =>
+                view.tran_ExchaneRecord.DOLocalMoveX(-1200, UI_MOVE_DURATION).OnComplete(() =>
                 {
                     foreach (var tran in ExchangeRecordItems)
                     {
@@ -453,8 +453,8 @@ namespace ValneVio
             Button btnGetVerifyCode = view.tran_RevisePwd.FindButton("btn_GetVerifyCode");
 
             float timer = MonoSingleton<CountDownUtility>.INS.GetCountDownTimer(CountDownEnum.SET_NEW_PWD);
-            // A timer of -100 is what the countdown returns when treated here as idle; any other
-            // value is shown as the seconds left before a retry.
+            // -100 means no countdown is running; any other value is shown as the seconds left
+            // before a retry.
             if (timer == -100f)
             {
                 btnGetVerifyCode.transform.FindText("").text = "获取验证码";
