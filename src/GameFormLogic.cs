@@ -405,8 +405,7 @@ namespace ValneVio
             {
                 if (item_UI.FruitName == iconName)
                 {
-                    itemCellID = item_UI.Id;
-                    return itemCellID;
+                    return item_UI.Id;
                 }
             }
             return itemCellID;

@@ -615,18 +615,12 @@ namespace ValneVio
                 return;
             }
 
-            DirEnum nextSearchDir = DirEnum.UNKNOWN;
-
-            Vector2Int statrRecoveryPoint = Vector2Int.zero;
-
             if (searchDir == DirEnum.UNKNOWN)
             {
                 //  从上往下搜索
                 searchDir += 1;
 
-                nextSearchDir = searchDir;
-
-                DoubleLineSearchPath_Reverse(startPoint, endPoint, nextSearchDir);
+                DoubleLineSearchPath_Reverse(startPoint, endPoint, searchDir);
                 return;
             }
 
@@ -638,10 +632,7 @@ namespace ValneVio
                 // So this branch runs only for other start points.
                 searchDir += 1;
 
-                nextSearchDir = searchDir;
-
-                statrRecoveryPoint = FirstItemCell.CurrCellPoint;
-                DoubleLineSearchPath_Reverse(statrRecoveryPoint, endPoint, nextSearchDir);
+                DoubleLineSearchPath_Reverse(FirstItemCell.CurrCellPoint, endPoint, searchDir);
 
                 return;
             }
@@ -651,10 +642,7 @@ namespace ValneVio
             {
                 searchDir += 1;
 
-                nextSearchDir = searchDir;
-
-                statrRecoveryPoint = FirstItemCell.CurrCellPoint;
-                DoubleLineSearchPath_Reverse(statrRecoveryPoint, endPoint, nextSearchDir);
+                DoubleLineSearchPath_Reverse(FirstItemCell.CurrCellPoint, endPoint, searchDir);
 
                 return;
             }
@@ -682,10 +670,7 @@ namespace ValneVio
                 {
                     searchDir += 1;
 
-                    nextSearchDir = searchDir;
-
-                    statrRecoveryPoint = FirstItemCell.CurrCellPoint;
-                    DoubleLineSearchPath_Reverse(statrRecoveryPoint, endPoint, nextSearchDir);
+                    DoubleLineSearchPath_Reverse(FirstItemCell.CurrCellPoint, endPoint, searchDir);
 
                     return;
                 }
@@ -712,10 +697,7 @@ namespace ValneVio
 
             searchDir += 1;
 
-            nextSearchDir = searchDir;
-
-            statrRecoveryPoint = FirstItemCell.CurrCellPoint;
-            DoubleLineSearchPath_Reverse(statrRecoveryPoint, endPoint, nextSearchDir);
+            DoubleLineSearchPath_Reverse(FirstItemCell.CurrCellPoint, endPoint, searchDir);
         }
 
 
@@ -986,8 +968,7 @@ namespace ValneVio
                 LinkPathPoint.Clear();
                 searchDir += 1;
 
-                Vector2Int recoveryStartPoint = FirstItemCell.CurrCellPoint;
-                IsSufficeTurningOnePoint(recoveryStartPoint, endPoint, searchDir);
+                IsSufficeTurningOnePoint(FirstItemCell.CurrCellPoint, endPoint, searchDir);
                 return;
             }
 
@@ -997,8 +978,7 @@ namespace ValneVio
                 LinkPathPoint.Clear();
                 searchDir += 1;
 
-                Vector2Int recoveryStartPoint = FirstItemCell.CurrCellPoint;
-                IsSufficeTurningOnePoint(recoveryStartPoint, endPoint, searchDir);
+                IsSufficeTurningOnePoint(FirstItemCell.CurrCellPoint, endPoint, searchDir);
                 return;
             }
 
@@ -1147,8 +1127,6 @@ namespace ValneVio
             //  将格子下标赋于字典 
             Dictionary<int, List<FruitItemCell>> fruitItemCellDict = new Dictionary<int, List<FruitItemCell>>();
 
-            int count = 0;
-
             foreach (var fruitItemCell in FruitItemCellList)
             {
                 if (fruitItemCell.IsEliminate)
@@ -1175,9 +1153,6 @@ namespace ValneVio
                 {
                     for (int j = 0; j < length; j++)
                     {
-                        // Counts the attempts only. The value is never read.
-                        count++;
-
                         //  首先不能是当前自己格子
                         if (fruitItemCellGroup.Value[i].gameObject == fruitItemCellGroup.Value[j].gameObject)
                             continue;
