@@ -115,8 +115,8 @@ namespace ValneVio
                 view.tran_PwdLogin.DOLocalMoveX(133, 0.1f);
             });
 
-            // AddListenerClick is called each time the panel is shown; whether earlier listeners
-            // are removed depends on that helper.
+            // AddListenerClick replaces the button's earlier listeners, so showing the panel again
+            // adds no second handler.
             view.tran_PwdLogin.FindButton("btn_Confirm").AddListenerClick(() =>
             {
                 // Only empty strings are rejected here; any other content is passed on for the

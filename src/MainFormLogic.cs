@@ -16,8 +16,8 @@ namespace ValneVio
     {
         private MainFormView view;
         /// <summary>
-        /// Keeps the bind-messaging-app prompt to once per open of this form instance, even though
-        /// user info is queried many times.
+        /// Raises the bind-WeChat prompt once for this form instance, though user info is queried
+        /// many times.
         /// </summary>
         private bool IsCheckBind = false;
 
@@ -115,7 +115,7 @@ namespace ValneVio
                 if (stateInt == 200)
                 {
                     GameMgr.INS.UpdateUserInfo(jRespData["data"]);
-                    // An empty open id means no messaging account is bound; the prompt is raised
+                    // An empty open id means no WeChat account is bound; the prompt is raised
                     // once, and confirming sets IsBindWeChat before authorization.
                     if (GameMgr.INS.mPlayerInfo.WeChatOpenId == "" && IsCheckBind == false)
                     {

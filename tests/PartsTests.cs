@@ -11,7 +11,7 @@ using static DG.Tweening.DOTweenCYInstruction;
 namespace ValneVio.Tests
 {
     /// <summary>
-    /// The parts no screen reaches (jobs 20-26), each driven from a caller.
+    /// The parts no screen reaches, each driven from a caller.
     /// </summary>
     public class PartsTests
     {
