@@ -84,9 +84,9 @@ namespace ValneVio {
                     taskId = int.Parse(itemJsonData["id"].ToString());
                 }
 
-                int numState = 0;
+                int finishNum = 0;
                 if (itemJsonData["finishNum"] != null) {
-                    numState = int.Parse(itemJsonData["finishNum"].ToString());
+                    finishNum = int.Parse(itemJsonData["finishNum"].ToString());
                 }
 
                 int totalCount = 0;
@@ -130,7 +130,7 @@ namespace ValneVio {
                     itemTaskObjList.Add(itemTask.transform);
                     continue; //continue是 走下一个循环
                 }
-                if (numState >= totalCount) {
+                if (finishNum >= totalCount) {
                     //任务进度到达，判断领取状态
                     if (receiveState == 2) {
                         //未领取
